@@ -9,32 +9,32 @@ namespace PIP
 	/// </summary>
 	public class SQL_Firebird : SQL
 	{
-        FbConnectionStringBuilder Settings = new FbConnectionStringBuilder();
+        FbConnectionStringBuilder Connection_string = new FbConnectionStringBuilder();
         FbConnection Connection;
         FbCommand Data_command;
 
         public override void Change_User(string UserId, string Password)
         {
             close_connection();
-            Settings.UserID = UserId;
-            Settings.Password = Password;
+            Connection_string.UserID = UserId;
+            Connection_string.Password = Password;
         }
         public override void Change_Portnr(int portnr)
         {
             close_connection();
-            Settings.Port = portnr;
+            Connection_string.Port = portnr;
         }
         public override void Change_Database(string ServerName, string Path_to_databse)
         {
             close_connection();
-            Settings.DataSource = ServerName;
-            Settings.Database = Path_to_databse;
+            Connection_string.DataSource = ServerName;
+            Connection_string.Database = Path_to_databse;
         }
         private FbConnection Connect()
         {
             if (Connection == null)
             {
-                FbConnection C = new FbConnection(Settings.ToString());
+                FbConnection C = new FbConnection(Connection_string.ToString());
                 C.Open();
                 Connection = C;
             }
