@@ -44,15 +44,21 @@ namespace DEBUG
                 // Every write opens, appends and closes the file, so the dated name follows the
                 // current date and no handle stays open between messages.
                 this.sw = File.AppendText(Filename());  //initials the file
-                this.d1 = DateTime.Now;
-                this.sw.Write(d1.Year.ToString()+"-"+ d1.Month.ToString().PadLeft(2, '0') +
-                    "-"+ d1.Day.ToString().PadLeft(2, '0')+" "+ d1.Hour.ToString().PadLeft(2, '0') +
-                    ":"  + d1.Minute.ToString().PadLeft(2,'0')+":" + d1.Second.ToString().PadLeft(2, '0')+ ":"+
-                    d1.Millisecond.ToString().PadLeft(3,'0')+" ");
+                try
+                {
+                    this.d1 = DateTime.Now;
+                    this.sw.Write(d1.Year.ToString()+"-"+ d1.Month.ToString().PadLeft(2, '0') +
+                        "-"+ d1.Day.ToString().PadLeft(2, '0')+" "+ d1.Hour.ToString().PadLeft(2, '0') +
+                        ":"  + d1.Minute.ToString().PadLeft(2,'0')+":" + d1.Second.ToString().PadLeft(2, '0')+ ":"+
+                        d1.Millisecond.ToString().PadLeft(3,'0')+" ");
 
-                this.sw.WriteLine("Program started, ver " + Application.ProductVersion);
-                this.sw.Flush();
-                this.sw.Close();
+                    this.sw.WriteLine("Program started, ver " + Application.ProductVersion);
+                    this.sw.Flush();
+                }
+                finally
+                {
+                    this.sw.Close();
+                }
             }
 		}
         private void Delete_old_debugfile()
@@ -74,14 +80,20 @@ namespace DEBUG
 				if (this.DEBUG > 0)  // yes the creater wants debug
 				{
 					this.sw = File.AppendText(Filename());  //initials the file
-					d1 = DateTime.Now;
-                    this.sw.Write(d1.Year.ToString() + "-" + d1.Month.ToString().PadLeft(2, '0') +
-                        "-" + d1.Day.ToString().PadLeft(2, '0') + " " + d1.Hour.ToString().PadLeft(2, '0') +
-                        ":" + d1.Minute.ToString().PadLeft(2,'0') + ":" + d1.Second.ToString().PadLeft(2, '0') + ":"+
-                        d1.Millisecond.ToString().PadLeft(3,'0')+" ");
-					this.sw.WriteLine("Debug level set to: " + level.ToString());
-					this.sw.Flush();
-					this.sw.Close();
+					try
+					{
+						d1 = DateTime.Now;
+                        this.sw.Write(d1.Year.ToString() + "-" + d1.Month.ToString().PadLeft(2, '0') +
+                            "-" + d1.Day.ToString().PadLeft(2, '0') + " " + d1.Hour.ToString().PadLeft(2, '0') +
+                            ":" + d1.Minute.ToString().PadLeft(2,'0') + ":" + d1.Second.ToString().PadLeft(2, '0') + ":"+
+                            d1.Millisecond.ToString().PadLeft(3,'0')+" ");
+						this.sw.WriteLine("Debug level set to: " + level.ToString());
+						this.sw.Flush();
+					}
+					finally
+					{
+						this.sw.Close();
+					}
 
 				}
 				else // Debug off
@@ -129,15 +141,21 @@ namespace DEBUG
 				}
 
 				this.sw = File.AppendText(Filename());  //initials the file
-				d1 = DateTime.Now;
-                this.sw.Write(d1.Year.ToString() + "-" + d1.Month.ToString().PadLeft(2, '0') +
-                    "-" + d1.Day.ToString().PadLeft(2, '0') + " " + d1.Hour.ToString().PadLeft(2, '0') +
-                    ":" + d1.Minute.ToString().PadLeft(2, '0') + ":" + d1.Second.ToString().PadLeft(2, '0') + ":" +
-                    d1.Millisecond.ToString().PadLeft(3,'0')+" ");
+				try
+				{
+					d1 = DateTime.Now;
+                    this.sw.Write(d1.Year.ToString() + "-" + d1.Month.ToString().PadLeft(2, '0') +
+                        "-" + d1.Day.ToString().PadLeft(2, '0') + " " + d1.Hour.ToString().PadLeft(2, '0') +
+                        ":" + d1.Minute.ToString().PadLeft(2, '0') + ":" + d1.Second.ToString().PadLeft(2, '0') + ":" +
+                        d1.Millisecond.ToString().PadLeft(3,'0')+" ");
 
-				this.sw.WriteLine(text);
-				this.sw.Flush();
-				this.sw.Close();
+					this.sw.WriteLine(text);
+					this.sw.Flush();
+				}
+				finally
+				{
+					this.sw.Close();
+				}
 
 			}
 		}
@@ -149,14 +167,20 @@ namespace DEBUG
                 try
                 {
                     this.sw = File.AppendText(Filename());  //initials the file
-                    d1 = DateTime.Now;
-                    this.sw.Write(d1.Year.ToString() + "-" + d1.Month.ToString().PadLeft(2, '0') +
-                        "-" + d1.Day.ToString().PadLeft(2, '0') + " " + d1.Hour.ToString().PadLeft(2, '0') +
-                        ":" + d1.Minute.ToString().PadLeft(2,'0') + ":" + d1.Second.ToString().PadLeft(2, '0') + ":"+
-                        d1.Millisecond.ToString().PadLeft(3,'0')+" ");
-                    this.sw.WriteLine("Debug Exit");
-                    this.sw.Flush();
-                    this.sw.Close();
+                    try
+                    {
+                        d1 = DateTime.Now;
+                        this.sw.Write(d1.Year.ToString() + "-" + d1.Month.ToString().PadLeft(2, '0') +
+                            "-" + d1.Day.ToString().PadLeft(2, '0') + " " + d1.Hour.ToString().PadLeft(2, '0') +
+                            ":" + d1.Minute.ToString().PadLeft(2,'0') + ":" + d1.Second.ToString().PadLeft(2, '0') + ":"+
+                            d1.Millisecond.ToString().PadLeft(3,'0')+" ");
+                        this.sw.WriteLine("Debug Exit");
+                        this.sw.Flush();
+                    }
+                    finally
+                    {
+                        this.sw.Close();
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -195,9 +219,9 @@ namespace DEBUG
                 Pathnames = save_name.Split(chars);
                 // The date goes after the first dot-separated part, and only the next part is
                 // kept. For example, "pip.debug.log" becomes "pip <date>.debug". The format of
-                // ToShortDateString follows the current culture, and a culture using "/" would add
-                // folders to the path.
-                Pathnames[0] = Pathnames[0] + " " + date.ToShortDateString();
+                // ToShortDateString follows the current culture; a "/" in it becomes "-" so that it
+                // adds no folders to the path.
+                Pathnames[0] = Pathnames[0] + " " + date.ToShortDateString().Replace('/', '-');
                 if (Pathnames.GetUpperBound(0) > 0)
                 {
                     Pathnames[0] = path + Pathnames[0] + "." + Pathnames[1];
@@ -247,10 +271,12 @@ namespace DEBUG
                 char[] chars = new char[1];
                 chars[0] = '.';
                 Pathnames = save_name.Split(chars);
-                // The sweep removes any file in the folder that starts with the name's first part
-                // and was created more than the given number of days ago. That can include files
-                // other than the debug logs. Errors are swallowed.
-                string[] fil = Directory.GetFiles(path, Pathnames[0] + "*");
+                // The sweep removes the debug logs of this name (the dated ones when dated files
+                // are on, else the file itself) that were created more than the given number of
+                // days ago. Errors are swallowed.
+                string[] fil = Directory.GetFiles(path, new_file_for_new_date
+                    ? Pathnames[0] + " *" + (Pathnames.GetUpperBound(0) > 0 ? "." + Pathnames[1] : "")
+                    : save_name);
                 for (int i = 0; i < fil.Length; i++)
                 {
                     if (File.GetCreationTime(fil[i]).AddDays(days_to_save) < DateTime.Now)

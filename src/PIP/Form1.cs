@@ -22,8 +22,7 @@ namespace PIP
             this.timer1.Interval = 1000;
             this.timer1.Tick += new EventHandler(this.timer1_Tick);
             this.FormClosed += new FormClosedEventHandler(this.Form1_FormClosed);
-            // The log lies beside the exe. Its name must not start like the exe's own files,
-            // since the sweep of old logs takes every file that starts with the name's first part.
+            // The log lies beside the exe.
             debug = new DEBUG.Debug_to_file(this, "PIPdebug.log", Settings.Default.DebugLevel, false, false);
             sql = new SQL_Firebird();
             sql.parent = this;

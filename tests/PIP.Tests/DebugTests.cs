@@ -57,15 +57,18 @@ public class DebugTests
         Assert.EndsWith("Debug Exit", lines[2]);
     }
 
-    [Fact]
-    public void A_dated_name_is_used_and_new_file_deletes_only_todays()
+    [Theory]
+    [InlineData("de-DE")]
+    [InlineData("en-US")]
+    public void A_dated_name_is_used_and_new_file_deletes_only_todays(string name)
     {
         CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        Thread.CurrentThread.CurrentCulture = new CultureInfo(name);
         try
         {
-            string today = "pip " + DateTime.Now.ToShortDateString() + ".debug";
-            string yesterday = "pip " + DateTime.Now.AddDays(-1).ToShortDateString() + ".debug";
+            // A "/" of the short date stands as "-" in the name.
+            string today = "pip " + DateTime.Now.ToShortDateString().Replace('/', '-') + ".debug";
+            string yesterday = "pip " + DateTime.Now.AddDays(-1).ToShortDateString().Replace('/', '-') + ".debug";
             File.WriteAllText(File_(today), "old\n");
             File.WriteAllText(File_(yesterday), "old\n");
             Make("pip.debug.log", 3, true, true).Add_text("INFO: new");
@@ -80,17 +83,20 @@ public class DebugTests
     }
 
     [Fact]
-    public void Old_files_of_the_name_are_swept()
+    public void Old_logs_of_the_name_are_swept_and_other_files_kept()
     {
-        Debug_to_file d = Make("sweep.log", 0);
-        foreach (string f in new[] { "sweep.old", "sweep.new", "other.old" })
+        foreach (string f in new[] { "PIP.log", "PIP.exe", "PIP old.log", "PIP new.log", "other.log" })
             File.WriteAllText(File_(f), "");
         // A file's creation time under Mono is the earlier of its change and write times.
-        File.SetLastWriteTime(File_("sweep.old"), DateTime.Now.AddDays(-20));
-        File.SetLastWriteTime(File_("other.old"), DateTime.Now.AddDays(-20));
-        d.remove_old_debug_files(10);
-        Assert.False(File.Exists(File_("sweep.old")));
-        Assert.True(File.Exists(File_("sweep.new")));
-        Assert.True(File.Exists(File_("other.old")));
+        foreach (string f in new[] { "PIP.log", "PIP.exe", "PIP old.log", "other.log" })
+            File.SetLastWriteTime(File_(f), DateTime.Now.AddDays(-20));
+        Make("PIP.log", 0).remove_old_debug_files(10);
+        Assert.False(File.Exists(File_("PIP.log")));
+        Assert.True(File.Exists(File_("PIP old.log")));
+        Make("PIP.log", 0, true).remove_old_debug_files(10);
+        Assert.False(File.Exists(File_("PIP old.log")));
+        Assert.True(File.Exists(File_("PIP new.log")));
+        Assert.True(File.Exists(File_("PIP.exe")));
+        Assert.True(File.Exists(File_("other.log")));
     }
 }
