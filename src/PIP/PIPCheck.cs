@@ -431,8 +431,7 @@ namespace PIP
                     query = query.Replace("%1", Nr);
                     query = query.Replace("%2", parent.DateToString(Last.NextCheck));
                     // For example, a NextCheck of 06:30 is stored as 390.
-                    int temp = Last.NextCheck.Hour * 60 + Last.NextCheck.Minute;
-                    query = query.Replace("%3", temp.ToString());
+                    query = query.Replace("%3", (Last.NextCheck.Hour * 60 + Last.NextCheck.Minute).ToString());
                     parent.sql.data_command_initial(query);
                     parent.sql.data_command_execute();
                 }
