@@ -52,8 +52,7 @@ namespace PIP
         /// </summary>
         public virtual DataTable get_data_singel_command(string command)
         {
-            DataTable B = new DataTable();
-            return B;
+            return new DataTable();
         }
         public virtual void get_data_parameter_initial(string command)
         {
@@ -63,8 +62,7 @@ namespace PIP
         }
         public virtual DataTable get_data_parameter_execute()
         {
-            DataTable B = new DataTable();
-            return B;
+            return new DataTable();
         }
         public virtual void data_command_initial(string command)
         {
