@@ -214,9 +214,7 @@ namespace DEBUG
                     path = "";
                 }
 
-                char[] chars = new char[1];
-                chars[0] = '.';
-                Pathnames = save_name.Split(chars);
+                Pathnames = save_name.Split('.');
                 // The date goes after the first dot-separated part, and only the next part is
                 // kept. For example, "pip.debug.log" becomes "pip <date>.debug". The format of
                 // ToShortDateString follows the current culture; a "/" in it becomes "-" so that it
@@ -259,7 +257,7 @@ namespace DEBUG
                 string save_name;
                 string[] Pathnames;
                 int Offset;
-                path = "." + "\\";
+                path = ".\\";
                 save_name = name;
                 Offset = name.LastIndexOf("\\");
                 if (Offset >= 0)
@@ -268,9 +266,7 @@ namespace DEBUG
                     path += "\\";
                     save_name = name.Substring(Offset + 1);
                 }
-                char[] chars = new char[1];
-                chars[0] = '.';
-                Pathnames = save_name.Split(chars);
+                Pathnames = save_name.Split('.');
                 // The sweep removes the debug logs of this name (the dated ones when dated files
                 // are on, else the file itself) that were created more than the given number of
                 // days ago. Errors are swallowed.
